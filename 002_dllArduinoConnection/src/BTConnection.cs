@@ -254,9 +254,12 @@ namespace dllArduinoConnection
                 if (BluetoothPort.IsOpen == false) { BluetoothPort.Open(); }
 
                 // Blocks until EndMessageString arrives, subject to ReadTimeout, and always closes
-                // the port afterwards.
+                // the port afterwards. The DataReceived handler is taken off meanwhile, so that it
+                // does not read the same bytes.
+                BluetoothPort.DataReceived -= BluetoothPort_DataReceived;
                 data = BluetoothPort.ReadTo(EndMessageString);
                 BluetoothPort.Close();
+                BluetoothPort.DataReceived += BluetoothPort_DataReceived;
             }
             catch (Exception ex)
             {

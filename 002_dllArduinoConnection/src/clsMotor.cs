@@ -17,8 +17,8 @@ namespace dllArduinoConnection
             // "4".
             int numberDegrees = degree / 10;
 
-            // At 100 or more, param3 is "1" and param4 holds hundreds only. For example, 250 gives
-            // "1","2", so tens and units are lost.
+            // At 100 or more, param3 is "1" and param4 holds the tens. For example, 150 gives
+            // "1","5".
             if (numberDegrees < 10)
             {
                 param3 = "0";
@@ -27,7 +27,7 @@ namespace dllArduinoConnection
             else
             {
                 param3 = "1";
-                param4 = (numberDegrees / 10).ToString();
+                param4 = (numberDegrees % 10).ToString();
             }
         }
 
@@ -122,7 +122,7 @@ namespace dllArduinoConnection
 
         /// <summary>
         /// Codes are 4 for right and 5 for left. For example, the left motor with 120 gives
-        /// "&lt;m,5,1,1".
+        /// "&lt;m,5,1,2".
         /// </summary>
         private string Less(Motor motor, int degree)
         {
