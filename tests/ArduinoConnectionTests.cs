@@ -83,15 +83,14 @@ namespace Tests
         }
 
         [Fact]
-        public void SendAccumulatesRepliesAndClosesOnRequest()
+        public void SendReturnsOnlyItsOwnReplyAndClosesOnRequest()
         {
             BTConnection connection = new BTConnection(port);
             connection.Send("<first", false, 150);
-            string replies = connection.Send("<second", false, 150);
-            Assert.Contains("<first\n", replies);
-            Assert.Contains("<second\n", replies);
+            Assert.Equal("<second\n", connection.Send("<second", false, 150));
             connection.Send("<third", true);
             Assert.Throws<InvalidOperationException>(() => connection.Read());
+            Assert.Equal("<third", connection.Recieve("\n"));
         }
 
         [Fact]
@@ -115,6 +114,26 @@ namespace Tests
             int count = connection.Read(out buffer, 64, 0, 64);
             connection.Close();
             Assert.StartsWith("<read", Encoding.ASCII.GetString(buffer, 0, count));
+        }
+
+        [Fact]
+        public void ReadIntoASmallBufferReadsWhatFits()
+        {
+            BTConnection connection = new PendingConnection(port);
+            connection.Send("<pending", false);
+            Thread.Sleep(300);
+            byte[] buffer;
+            int count = connection.Read(out buffer, 2);
+            Assert.Equal("ending", connection.Recieve("\n"));
+            Assert.Equal("<p", Encoding.ASCII.GetString(buffer, 0, count));
+        }
+
+        /// <summary>Leaves received bytes pending in the port for Read.</summary>
+        class PendingConnection : BTConnection
+        {
+            public PendingConnection(string port) : base(port) { }
+
+            public override void BluetoothPort_DataReceived(object sender, System.IO.Ports.SerialDataReceivedEventArgs e) { }
         }
 
         [Fact]

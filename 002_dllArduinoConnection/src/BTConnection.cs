@@ -21,8 +21,8 @@ namespace dllArduinoConnection
         SerialPort BluetoothPort;
 
         /// <summary>
-        /// Grows with every received chunk and is never cleared here, so later replies include all
-        /// earlier ones.
+        /// Grows with every received chunk; Send with a reply wait clears it first, so that it
+        /// returns only what came after its own write.
         /// </summary>
         public string currentRead;
 
@@ -78,10 +78,10 @@ namespace dllArduinoConnection
         {
             try
             {
-                // The bytes read here are discarded; this overload only drains the input buffer
-                // and returns what Send last captured.
+                // Drains the input buffer into currentRead and returns what Send last captured.
                 byte[] buffer = new byte[BluetoothPort.BytesToRead];
-                int x = BluetoothPort.Read(buffer, 0, BluetoothPort.BytesToRead);
+                int x = BluetoothPort.Read(buffer, 0, buffer.Length);
+                currentRead += BluetoothPort.Encoding.GetString(buffer, 0, x);
 
                 return LastDataRead;
             }
@@ -96,9 +96,8 @@ namespace dllArduinoConnection
             try
             {
                 buffer = new byte[BufferSize];
-                // Reads BytesToRead, not BufferSize, so a BufferSize smaller than the pending byte
-                // count makes Read throw.
-                int i = BluetoothPort.Read(buffer, 0, BluetoothPort.BytesToRead);
+                // Reads the pending bytes, at most BufferSize of them.
+                int i = BluetoothPort.Read(buffer, 0, Math.Min(BufferSize, BluetoothPort.BytesToRead));
 
                 return i;
             }
@@ -221,6 +220,7 @@ namespace dllArduinoConnection
             try
             {
                 
+                currentRead = "";
                 // Passes false so the port stays open while the reply is awaited.
                 Send(data, false);
                 // The total wait is twice waitForReplayMS, so the default 2000 blocks for about 4
@@ -229,8 +229,7 @@ namespace dllArduinoConnection
                 string retVal = Read();
                 System.Threading.Thread.Sleep(waitForReplayMS);
 
-                // Returns the whole accumulated currentRead, which may also hold earlier replies,
-                // and not the value from Read.
+                // Returns currentRead, what came after this write, and not the value from Read.
                 retVal = currentRead;
                 if (close == true) BluetoothPort.Close();
 

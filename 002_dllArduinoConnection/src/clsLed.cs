@@ -57,8 +57,8 @@ namespace dllArduinoConnection
             string retVal = "";
             string duinoString = "";
             duinoString = GetDuinoString(led, onoff);
-            // Waits 10 ms twice after sending, then returns everything received on this connection
-            // so far.
+            // Waits 10 ms twice after sending, then returns what this connection received since
+            // the send.
             retVal = bluetooth.Send(duinoString, closeConnection,10);
             
 
