@@ -226,11 +226,11 @@ namespace dllArduinoConnection
                 // The total wait is twice waitForReplayMS, so the default 2000 blocks for about 4
                 // seconds.
                 System.Threading.Thread.Sleep(waitForReplayMS);
-                string retVal = Read();
+                Read();
                 System.Threading.Thread.Sleep(waitForReplayMS);
 
-                // Returns currentRead, what came after this write, and not the value from Read.
-                retVal = currentRead;
+                // Returns currentRead, what came after this write.
+                string retVal = currentRead;
                 if (close == true) BluetoothPort.Close();
 
 

@@ -152,7 +152,6 @@ namespace dllArduinoConnection
         /// </summary>
         private string MoveTo(Motor Motor, int degree)
         {
-            int numberDegrees = degree / 10;
             string m="<m,";
             
 
